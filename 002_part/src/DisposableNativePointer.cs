@@ -5,7 +5,7 @@ using SubstanceAir;
 using System.Windows.Forms;
 using System.Windows.Controls.Primitives;
 
-internal class DisposableNativePointer : NativePointerBase, IDisposable
+internal class DisposableNativePointer : NativePointerHolder, IDisposable
 {
     /// <summary>
     /// Frees the owned object and clears the field, so a second call or a later finalizer finds
@@ -13,7 +13,7 @@ internal class DisposableNativePointer : NativePointerBase, IDisposable
     /// </summary>
     private unsafe void DestroyNative()
     {
-        NativeObject* nativePointer = this.NativePointer;
+        FOutputInstance* nativePointer = this.NativePointer;
         if (nativePointer != null)
         {
             Module1.col(nativePointer);
@@ -27,7 +27,7 @@ internal class DisposableNativePointer : NativePointerBase, IDisposable
     /// </summary>
     private unsafe void FinalizeNative()
     {
-        NativeObject* nativePointer = this.NativePointer;
+        FOutputInstance* nativePointer = this.NativePointer;
         if (nativePointer != null)
         {
             Module1.col(nativePointer);
@@ -35,9 +35,9 @@ internal class DisposableNativePointer : NativePointerBase, IDisposable
         }
     }
 
-    public override unsafe void Reset(NativeObject* InNativePointer)
+    public override unsafe void Reset(FOutputInstance* InNativePointer)
     {
-        NativeObject* currentPointer = this.NativePointer;
+        FOutputInstance* currentPointer = this.NativePointer;
         // Resetting to the pointer already held must not free it, or the object would be kept
         // after deletion.
         if (InNativePointer != currentPointer)
@@ -60,7 +60,7 @@ internal class DisposableNativePointer : NativePointerBase, IDisposable
     {
         if (disposing)
         {
-            NativeObject* nativePointer = this.NativePointer;
+            FOutputInstance* nativePointer = this.NativePointer;
             if (nativePointer != null)
             {
                 Module1.col(nativePointer);
@@ -72,6 +72,11 @@ internal class DisposableNativePointer : NativePointerBase, IDisposable
         {
             this.FinalizeNative();
         }
+    }
+
+    ~DisposableNativePointer()
+    {
+        this.Dispose(false);
     }
 
     public void Dispose()

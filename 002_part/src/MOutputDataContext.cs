@@ -11,5 +11,5 @@ internal class MOutputDataContext
 {
     public string mOutputName;
     public readonly NativePointerHolder mOutputPtr = new NativePointerHolder();
-    public readonly GraphHandle mGraphPtr = new GraphHandle();
+    public readonly NativePointerHolder mGraphPtr = new NativePointerHolder();
 }

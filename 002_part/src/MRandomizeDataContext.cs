@@ -10,5 +10,5 @@ using System.Windows.Controls.Primitives;
 internal class MRandomizeDataContext
 {
     public CustomControls.DragSlider mRandomSlider;
-    public readonly GraphHandle mGraphPtr = new GraphHandle();
+    public readonly NativePointerHolder mGraphPtr = new NativePointerHolder();
 }

@@ -9,8 +9,8 @@ using System.Windows.Controls.Primitives;
 /// </summary>
 internal class PickButtonDataContext
 {
-    public readonly InputHandle mInputPtr = new InputHandle();
-    public readonly GraphHandle mGraphPtr = new GraphHandle();
+    public readonly NativePointerHolder mInputPtr = new NativePointerHolder();
+    public readonly NativePointerHolder mGraphPtr = new NativePointerHolder();
     public System.Windows.Controls.Button mPickButton;
     public int[] mValue;
     public int mIndex;

@@ -10,8 +10,8 @@ using System.Windows.Controls.Primitives;
 /// </summary>
 internal class PickColorDataContext
 {
-    public readonly InputHandle mInputPtr = new InputHandle();
-    public readonly GraphHandle mGraphPtr = new GraphHandle();
+    public readonly NativePointerHolder mInputPtr = new NativePointerHolder();
+    public readonly NativePointerHolder mGraphPtr = new NativePointerHolder();
     public CustomControls.DragSlider mSliderRed;
     public CustomControls.DragSlider mSliderGreen;
     public CustomControls.DragSlider mSliderBlue;
