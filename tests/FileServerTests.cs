@@ -23,7 +23,8 @@ public class FileServerFixture : IDisposable
 /// </summary>
 public class FileServerTests : IClassFixture<FileServerFixture>, IDisposable
 {
-	readonly string Root = Path.Combine(Path.GetTempPath(), "FileServerTests" + Guid.NewGuid().ToString("N"));
+	// The server serves the folder above the working folder.
+	readonly string Root = Path.Combine(Path.GetFullPath(".."), "FileServerTests" + Guid.NewGuid().ToString("N"));
 	readonly TcpClient Client = new TcpClient();
 	readonly NetworkStream Stream;
 
@@ -139,5 +140,31 @@ public class FileServerTests : IClassFixture<FileServerFixture>, IDisposable
 		Assert.Equal(4096, ReceiveInt());
 		Send(2, 0, Path.Combine(Root, "Missing.upk"));
 		Assert.Equal(-1, ReceiveInt());
+	}
+
+	[Fact]
+	public void FilesOutsideTheServedFolderAreNotServed()
+	{
+		string OutsideName = "../../FileServerTestsOutside" + Guid.NewGuid().ToString("N") + ".upk";
+		File.WriteAllText(OutsideName, "outside");
+		File.WriteAllText(OutsideName + ".uncompressed_size", "4096");
+		try
+		{
+			Send(0, OutsideName);
+			Assert.Equal(-1L, BitConverter.ToInt64(Receive(8), 0));
+			Send(0, Path.GetFullPath(OutsideName));
+			Assert.Equal(-1L, BitConverter.ToInt64(Receive(8), 0));
+			Send(2, 0, OutsideName);
+			Assert.Equal(-1, ReceiveInt());
+			Send(2, 1, OutsideName);
+			Assert.Equal(-1, ReceiveInt());
+			Send(1, 1, Path.Combine(Path.GetDirectoryName(Path.GetFullPath(OutsideName)), "*.upk"));
+			Assert.Equal(0, ReceiveInt());
+		}
+		finally
+		{
+			File.Delete(OutsideName);
+			File.Delete(OutsideName + ".uncompressed_size");
+		}
 	}
 }

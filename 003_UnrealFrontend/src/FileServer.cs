@@ -48,7 +48,7 @@ namespace UnrealFrontend
 		{
 			Filename += ".uncompressed_size";
 			FileInfo Info = new FileInfo(Filename);
-			if (Info.Exists)
+			if (Info.Exists && IsInServedFolder(Filename))
 			{
 				using (StreamReader FileReader = new StreamReader(Filename))
 				{
@@ -57,6 +57,18 @@ namespace UnrealFrontend
 				}
 			}
 			return -1;
+		}
+
+		/**
+		 * Whether a requested name lies in the served folder: the one above the working folder, where the loader's paths lead once shortened.
+		 *
+		 * @param	Name	File or folder name as requested
+		 * @return	bool	True if the name is the served folder or lies inside it
+		 */
+		static bool IsInServedFolder(string Name)
+		{
+			string ServedFolder = Path.GetFullPath(".." + Path.DirectorySeparatorChar);
+			return (Path.GetFullPath(Name) + Path.DirectorySeparatorChar).StartsWith(ServedFolder, StringComparison.Ordinal);
 		}
 
 		/**
@@ -79,15 +91,15 @@ namespace UnrealFrontend
 
 			// Serve back the time stamp.
 			long FileTime = -1;
-			if (Info.Exists)
+			if (Info.Exists && IsInServedFolder(FileName))
 			{
 				FileTime = File.GetLastWriteTime(FileName).ToFileTime();
 			}
 			byte[] FileTimeBytes = BitConverter.GetBytes(FileTime);
 			ClientStream.Write(FileTimeBytes, 0, FileTimeBytes.Length);
 
-			// Exit early if this file doesn't exist.
-			if (!Info.Exists)
+			// Exit early if this file doesn't exist or lies outside the served folder.
+			if (!Info.Exists || !IsInServedFolder(FileName))
 			{
 				return;
 			}
@@ -107,16 +119,17 @@ namespace UnrealFrontend
 			ClientStream.Write(FileSizeBytes, 0, FileSizeBytes.Length);
 
 			// Load and serve the file contents.
-			FileStream Stream = new FileStream(FileName, FileMode.Open, FileAccess.Read);
-			int RemainingSize = FileSize;
-			while (RemainingSize > 0)
+			using (FileStream Stream = new FileStream(FileName, FileMode.Open, FileAccess.Read))
 			{
-				int ThisTime = Math.Min(RemainingSize, FileBuffer.Length);
-				Stream.Read(FileBuffer, 0, ThisTime);
-				ClientStream.Write(FileBuffer, 0, ThisTime);
-				RemainingSize -= ThisTime;
+				int RemainingSize = FileSize;
+				while (RemainingSize > 0)
+				{
+					int ThisTime = Math.Min(RemainingSize, FileBuffer.Length);
+					Stream.Read(FileBuffer, 0, ThisTime);
+					ClientStream.Write(FileBuffer, 0, ThisTime);
+					RemainingSize -= ThisTime;
+				}
 			}
-			Stream.Close();
 		}
 
 		/**
@@ -147,7 +160,7 @@ namespace UnrealFrontend
 			{
 				try
 				{
-					Files = Directory.GetFiles(Dir, File);
+					Files = IsInServedFolder(Dir) ? Directory.GetFiles(Dir, File) : null;
 				}
 				catch (Exception)
 				{
@@ -160,7 +173,7 @@ namespace UnrealFrontend
 			{
 				try
 				{
-					Dirs = Directory.GetDirectories(Dir, File);
+					Dirs = IsInServedFolder(Dir) ? Directory.GetDirectories(Dir, File) : null;
 				}
 				catch (Exception)
 				{
@@ -236,7 +249,7 @@ namespace UnrealFrontend
 			else
 			{
 				FileInfo Info = new FileInfo(FileName);
-				if (Info.Exists)
+				if (Info.Exists && IsInServedFolder(FileName))
 				{
 					Size = (int)Info.Length;
 				}
@@ -276,6 +289,7 @@ namespace UnrealFrontend
 					Thread.Sleep(10);
 				}
 			}
+			Server.Stop();
 		}
 
 		/**
@@ -285,7 +299,7 @@ namespace UnrealFrontend
 		 */
 		static void PerClientThreadProc(object Data)
 		{
-			NetworkStream ClientStream = new NetworkStream(Data as Socket);
+			NetworkStream ClientStream = new NetworkStream(Data as Socket, true);
 
 			byte[] Buffer = new byte[16];
 
@@ -316,6 +330,7 @@ namespace UnrealFrontend
 					bExitThread = true;
 				}
 			}
+			ClientStream.Close();
 		}
 	}
 }
