@@ -88,10 +88,11 @@ namespace UnrealFrontend
 			FileName = FileName.Replace("..\\..\\", "..\\");
 
 			FileInfo Info = new FileInfo(FileName);
+			bool bServeFile = Info.Exists && IsInServedFolder(FileName);
 
 			// Serve back the time stamp.
 			long FileTime = -1;
-			if (Info.Exists && IsInServedFolder(FileName))
+			if (bServeFile)
 			{
 				FileTime = File.GetLastWriteTime(FileName).ToFileTime();
 			}
@@ -99,7 +100,7 @@ namespace UnrealFrontend
 			ClientStream.Write(FileTimeBytes, 0, FileTimeBytes.Length);
 
 			// Exit early if this file doesn't exist or lies outside the served folder.
-			if (!Info.Exists || !IsInServedFolder(FileName))
+			if (!bServeFile)
 			{
 				return;
 			}
