@@ -1,5 +1,5 @@
-// Stand-in for the native module's destructor (col) and delete of an FOutputInstance that was
-// allocated with Marshal.AllocHGlobal. It records what it destroys and frees.
+// Stand-in for the native module's destructor (DestroyOutputInstance) and delete of an
+// FOutputInstance that was allocated with Marshal.AllocHGlobal. It records what it destroys and frees.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -10,7 +10,7 @@ internal static unsafe class Module1
     public static readonly List<IntPtr> Destroyed = new List<IntPtr>();
     public static readonly List<IntPtr> Deleted = new List<IntPtr>();
 
-    public static void col(FOutputInstance* InObject)
+    public static void DestroyOutputInstance(FOutputInstance* InObject)
     {
         *InObject = default(FOutputInstance);
         Destroyed.Add((IntPtr)InObject);

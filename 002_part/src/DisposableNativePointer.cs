@@ -16,7 +16,7 @@ internal class DisposableNativePointer : NativePointerHolder, IDisposable
         FOutputInstance* nativePointer = this.NativePointer;
         if (nativePointer != null)
         {
-            Module1.col(nativePointer);
+            Module1.DestroyOutputInstance(nativePointer);
             Module1.delete(nativePointer);
         }
         this.NativePointer = null;
@@ -30,7 +30,7 @@ internal class DisposableNativePointer : NativePointerHolder, IDisposable
         FOutputInstance* nativePointer = this.NativePointer;
         if (nativePointer != null)
         {
-            Module1.col(nativePointer);
+            Module1.DestroyOutputInstance(nativePointer);
             Module1.delete(nativePointer);
         }
     }
@@ -44,7 +44,7 @@ internal class DisposableNativePointer : NativePointerHolder, IDisposable
         {
             if (currentPointer != null)
             {
-                Module1.col(currentPointer);
+                Module1.DestroyOutputInstance(currentPointer);
                 Module1.delete(currentPointer);
             }
             this.NativePointer = InNativePointer;
@@ -63,7 +63,7 @@ internal class DisposableNativePointer : NativePointerHolder, IDisposable
             FOutputInstance* nativePointer = this.NativePointer;
             if (nativePointer != null)
             {
-                Module1.col(nativePointer);
+                Module1.DestroyOutputInstance(nativePointer);
                 Module1.delete(nativePointer);
             }
             this.NativePointer = null;
