@@ -297,7 +297,7 @@ partial class MK2AITreePanel : MK2PanelBase
     
     public unsafe MK2AITreePanel(wxWindow *InHost, UAITree *InTree) : base(InHost, (UK2GraphBase*)InTree)
     {
-        Tree = cpr(InTree);
+        Tree = InTree;
     }
                     
     public override uint AllowMultipleConnectionsFrom(byte InUType)

@@ -129,14 +129,6 @@ partial class MK2AITreeGatherPanel
 
 partial class MK2AITreePanel
 {
-    /// <summary>
-    /// The host's tree pointer, kept as it is given.
-    /// </summary>
-    private static unsafe UAITree* cpr(UAITree* InTree)
-    {
-        return InTree;
-    }
-
     public unsafe void CreateNewRootNode(string ClassName, string NodeName, Point Location)
     {
         AddNewNode(Native.New<UK2NodeBase>(), ClassName, NodeName, Location);
