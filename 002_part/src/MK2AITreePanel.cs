@@ -130,9 +130,9 @@ abstract partial class MK2PanelBase : IK2BackendInterface
     /// Any byte outside the listed node types, including unknown values, maps to the generic
     /// connector type.
     /// </summary>
-    public static K2UIConnectorType UNodeTypeToMNodeType(byte InMType)
+    public static K2UIConnectorType UNodeTypeToMNodeType(byte InUType)
     {
-        switch (InMType)
+        switch (InUType)
         {
             case (byte)K2NodeType.KNT_Event:
                 return K2UIConnectorType.KCT_UEvent;
@@ -189,7 +189,7 @@ partial class MK2AITreeUtilityPanel : MK2PanelBase
         {
             // The command node's decision-making context is used as this panel's graph. It can
             // still be null here and is created later by CreateNewNode.
-            NodeGraph = (UK2GraphBase *) CommandNode->DecisionMakingContext;
+            NodeGraph = CommandNode->DecisionMakingContext;
         }
         else NodeGraph = null;
         UpdateUINodeGraph();
